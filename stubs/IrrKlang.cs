@@ -22,12 +22,9 @@ namespace IrrKlang
     {
     }
 
-    #pragma warning disable 0414
     public class ISoundEngine
     {
         List<ISound> FSounds = new List<ISound>();
-        Vector3D FListenerPos, FListenerLookDir;
-        float FRolloff = 1, FDoppler = 1, FDopplerDistance = 1;
 
         public readonly string Name = "irrKlang stand-in (silent)";
 
@@ -37,7 +34,7 @@ namespace IrrKlang
             {
                 using (WaveFileReader reader = new WaveFileReader(file))
                 {
-                    FSounds.Add(new ISound((uint)reader.TotalTime.TotalMilliseconds, loop));
+                    FSounds.Add(new ISound((uint)reader.TotalTime.TotalMilliseconds, loop) { File = file });
                     Console.WriteLine("irrKlang: playing " + file + (loop ? ", looped" : ", once"));
                     return FSounds[FSounds.Count - 1];
                 }
@@ -59,19 +56,19 @@ namespace IrrKlang
 
         public void SetListenerPosition(Vector3D pos, Vector3D lookdir)
         {
-            FListenerPos = pos;
-            FListenerLookDir = lookdir;
         }
 
         public void SetRolloffFactor(float rolloff)
         {
-            FRolloff = rolloff;
         }
 
         public void SetDopplerEffectParameters(float dopplerFactor, float distanceFactor)
         {
-            FDoppler = dopplerFactor;
-            FDopplerDistance = distanceFactor;
+        }
+
+        public bool IsCurrentlyPlaying(string file)
+        {
+            return FSounds.Exists(s => s.File == file && !s.Finished);
         }
 
         public void StopAllSounds()
@@ -84,6 +81,7 @@ namespace IrrKlang
     public class ISound
     {
         public readonly uint PlayLength;
+        internal string File;
         public Vector3D Position, Velocity;
         public float MinDistance, Volume;
         bool FLoop, FPaused, FStopped;

@@ -33,17 +33,21 @@ public class Tests
     [Theory]
     [InlineData("Template.dll")]
     [InlineData("Irrklang.dll")]
-    public void TestWavPlaysLoopedAndLogs(string part)
+    public void TestWavPlaysLoopedOnceAndLogs(string part)
     {
-        new PluginHost(part).Frame("");
-        Assert.Equal("irrKlang: playing C:\\test.wav, looped\nDebug: Logging to Renderer (TTY)\n", FConsole.ToString());
+        PluginHost host = new PluginHost(part);
+        host.Frame("");
+        host.Frame("");
+        Assert.Equal("irrKlang: playing C:\\test.wav, looped\nDebug: Logging to Renderer (TTY)\nDebug: Logging to Renderer (TTY)\n", FConsole.ToString());
     }
 
     [Fact]
-    public void NodesPlaysEveryInputAndSkipsWhatCannotOpen()
+    public void NodesPlaysEveryInputOnceAndSkipsWhatCannotOpen()
     {
-        new PluginHost("Vvvv-Irrklang.dll").Frame("Input=long.wav,missing.wav,short.wav");
-        Assert.Matches("^.*long.wav, looped\n.*cannot open missing.wav.*\n.*short.wav, looped\nDebug: Logging to Renderer", FConsole.ToString());
+        PluginHost host = new PluginHost("Vvvv-Irrklang.dll");
+        host.Frame("Input=long.wav,missing.wav,short.wav");
+        host.Frame("");
+        Assert.Matches("^.*long.wav, looped\n.*cannot open missing.wav.*\n.*short.wav, looped\nDebug.*\n.*missing.wav.*\nDebug.*\n$", FConsole.ToString());
     }
 
     [Fact]

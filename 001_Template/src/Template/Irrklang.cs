@@ -21,14 +21,15 @@ namespace VVVV.Nodes
 		ISpread<string> FInput;
 		[Import()]
 		ILogger Flogger;
+		ISoundEngine engine = new ISoundEngine();
 
 		#pragma warning restore
 		#endregion fields & pins
 
 		public void Evaluate(int SpreadMax)
 		{
-			ISoundEngine engine = new ISoundEngine();
-			engine.Play2D(@"C:\test.wav", true);
+			if (!engine.IsCurrentlyPlaying(@"C:\test.wav"))
+				engine.Play2D(@"C:\test.wav", true);
 			Flogger.Log(LogType.Debug, "Logging to Renderer (TTY)");	
 
 		}

@@ -22,6 +22,7 @@ namespace VVVV.Nodes
 
 		[Import()]
 		ILogger Flogger;
+		IrrKlang.ISoundEngine engine = new IrrKlang.ISoundEngine();
 
 		#endregion fields & pins
 
@@ -29,10 +30,9 @@ namespace VVVV.Nodes
 		[STAThread]//It appears most irrKlang functions need to be called from a Single Thread
 		public void Evaluate(int SpreadMax)
 		{
-			IrrKlang.ISoundEngine engine = new IrrKlang.ISoundEngine();
 			// play some sound using irrKlang. It will be mixed together
 			// with other sounds if there are already sounds in the play list	
-			for (int i = 0; i < SpreadMax; i = checked(i + 1)) engine.Play2D(FInput[i], true);
+			for (int i = 0; i < SpreadMax; i = checked(i + 1)) if (!engine.IsCurrentlyPlaying(FInput[i])) engine.Play2D(FInput[i], true);
 			//logger
 			Flogger.Log(LogType.Debug, "Logging to Renderer (TTY)");
 		}

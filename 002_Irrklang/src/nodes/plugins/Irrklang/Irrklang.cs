@@ -32,7 +32,8 @@ namespace VVVV.Nodes
 		//called when data for any output pin is requested
 		public void Evaluate(int SpreadMax)
 		{
-            engine.Play2D(@"C:\test.wav", true);
+            if (!engine.IsCurrentlyPlaying(@"C:\test.wav"))
+                engine.Play2D(@"C:\test.wav", true);
             Flogger.Log(LogType.Debug, "Logging to Renderer (TTY)");
 		}
 	}
