@@ -32,7 +32,7 @@ namespace VVVV.Nodes
 		{
 			// play some sound using irrKlang. It will be mixed together
 			// with other sounds if there are already sounds in the play list	
-			for (int i = 0; i < SpreadMax; i = checked(i + 1)) if (!engine.IsCurrentlyPlaying(FInput[i])) engine.Play2D(FInput[i], true);
+			for (int i = 0; i < SpreadMax; i++) if (!engine.IsCurrentlyPlaying(FInput[i])) engine.Play2D(FInput[i], true);
 			//logger
 			Flogger.Log(LogType.Debug, "Logging to Renderer (TTY)");
 		}
