@@ -9,8 +9,8 @@ namespace VVVV.Nodes
 	using VVVV.Core.Logging;
 	using IrrKlang;
 
-	[PluginInfo(Name = "Irrklang", Category = "sound", Version = "1", Help = "Basic template with one value in/out", Tags = "")]
 	#region PluginInfo
+	[PluginInfo(Name = "Irrklang", Category = "sound", Version = "1", Help = "Basic template with one value in/out", Tags = "")]
 	#endregion PluginInfo
 	public class Irrklang : IPluginEvaluate
 	{
